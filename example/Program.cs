@@ -14,7 +14,7 @@ var config = new S3Config
     Endpoint = Environment.GetEnvironmentVariable("S3_ENDPOINT") ?? "http://127.0.0.1:9000",
     AccessKey = Environment.GetEnvironmentVariable("S3_ACCESS_KEY") ?? "minioadmin",
     SecretKey = Environment.GetEnvironmentVariable("S3_SECRET_KEY") ?? "minioadmin",
-    Bucket = Environment.GetEnvironmentVariable("S3_BUCKET") ?? "example"
+    Bucket = "example"
 };
 var storage = new MinioStorageClient(config);
 await storage.EnsureBucketAsync();

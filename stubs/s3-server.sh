@@ -40,7 +40,4 @@ export S3_ENDPOINT="http://127.0.0.1:$port"
 export S3_SECOND_ENDPOINT="http://127.0.0.1:$((port + 1))"
 export S3_ACCESS_KEY="${S3_ACCESS_KEY:-minioadmin}"
 export S3_SECRET_KEY="${S3_SECRET_KEY:-minioadmin}"
-set +e
 "$@"
-code=$?
-exit "$code"
