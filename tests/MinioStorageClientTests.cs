@@ -296,6 +296,18 @@ public sealed class MinioStorageClientTests
         Assert.Empty(await source.ListAsync("/"));
         Assert.Equal("across", await ReadAsync(destination, "/in/dir/a.txt"));
         Assert.Contains(log, line => line.Contains("COPY fallback"));
+
+        // The same bucket name on both servers: the destination's own objects are neither read nor taken as the source.
+        var twinSource = await NewClientAsync("across-twin");
+        var twin = await NewClientAsync("across-twin", endpoint: Environment.GetEnvironmentVariable("S3_SECOND_ENDPOINT") ?? "http://127.0.0.1:9001");
+        await UploadAsync(twinSource, "/d/a.txt", "source");
+        await UploadAsync(twin, "/d/a.txt", "stale");
+        await twinSource.CopyToAsync(twin, "/d/a.txt", "/in", isDirectory: false);
+        await twinSource.CopyToAsync(twin, "/d/a.txt", "/d", isDirectory: false);
+        await twinSource.CopyToAsync(twin, "/d", "/d", isDirectory: true);
+        Assert.Equal("source", await ReadAsync(twin, "/in/a.txt"));
+        Assert.Equal("source", await ReadAsync(twin, "/d/a.txt"));
+        Assert.Equal("source", await ReadAsync(twin, "/d/d/a.txt"));
     }
 
     [Fact]
