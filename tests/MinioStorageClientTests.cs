@@ -200,6 +200,23 @@ public sealed class MinioStorageClientTests
         await client.DeleteAsync(fileStamp + "/docs/a.txt", isDirectory: false);
         await client.DeleteAsync(folderStamp + "/dir", isDirectory: true);
         Assert.Empty(await client.ListAsync("/__trash__"));
+
+        await UploadAsync(client, "/c.txt", "c");
+        var refusing = new MinioStorageClient(Config("delete-trash", "home"), new HttpClient(new RefuseDeletesHandler()));
+        await Assert.ThrowsAsync<InvalidOperationException>(() => refusing.DeleteAsync("/c.txt", isDirectory: false));
+        Assert.Equal("c", await ReadAsync(client, "/c.txt"));
+        await client.DeleteAsync("/c.txt", isDirectory: false);
+        await client.DeleteAsync("/__trash__", isDirectory: true);
+        Assert.Empty(await client.ListAsync("/"));
+    }
+
+    /// <summary>Answers every DELETE with 403 Access Denied, as a server would for a key the credentials may not remove.</summary>
+    private sealed class RefuseDeletesHandler() : DelegatingHandler(new HttpClientHandler())
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+            request.Method == HttpMethod.Delete
+                ? Task.FromResult(new HttpResponseMessage(System.Net.HttpStatusCode.Forbidden) { RequestMessage = request, Content = new StringContent("<Error><Code>AccessDenied</Code><Message>Access Denied</Message></Error>") })
+                : base.SendAsync(request, cancellationToken);
     }
 
     [Fact]
