@@ -12,6 +12,7 @@ namespace ObvaVo.Core.Tests;
 public sealed class MinioStorageClientTests
 {
     private static readonly string Endpoint = Environment.GetEnvironmentVariable("S3_ENDPOINT") ?? "http://127.0.0.1:9000";
+    private static readonly string SecondEndpoint = Environment.GetEnvironmentVariable("S3_SECOND_ENDPOINT") ?? "http://127.0.0.1:9001";
 
     private static S3Config Config(string bucket, string? basePath = null, string? endpoint = null) => new()
     {
@@ -303,7 +304,7 @@ public sealed class MinioStorageClientTests
     public async Task Transfer_AcrossServers_FallsBackToDownloadAndUpload()
     {
         var source = await NewClientAsync("across-source");
-        var destination = await NewClientAsync("across-dest", endpoint: Environment.GetEnvironmentVariable("S3_SECOND_ENDPOINT") ?? "http://127.0.0.1:9001");
+        var destination = await NewClientAsync("across-dest", endpoint: SecondEndpoint);
         var log = new List<string>();
         destination.DebugLogger = log.Add;
         await UploadAsync(source, "/dir/a.txt", "across");
@@ -316,7 +317,7 @@ public sealed class MinioStorageClientTests
 
         // The same bucket name on both servers: the destination's own objects are neither read nor taken as the source.
         var twinSource = await NewClientAsync("across-twin");
-        var twin = await NewClientAsync("across-twin", endpoint: Environment.GetEnvironmentVariable("S3_SECOND_ENDPOINT") ?? "http://127.0.0.1:9001");
+        var twin = await NewClientAsync("across-twin", endpoint: SecondEndpoint);
         await UploadAsync(twinSource, "/d/a.txt", "source");
         await UploadAsync(twin, "/d/a.txt", "stale");
         await twinSource.CopyToAsync(twin, "/d/a.txt", "/in", isDirectory: false);
